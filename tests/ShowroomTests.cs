@@ -1,16 +1,15 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-public class ShowroomTests
+public class ShowroomTests : SceneTest
 {
     [Fact]
     public void AutoRotateTurnsRotateSpeedDegreesEachSecond()
     {
-        AutoRotate rotate = new GameObject("Turntable").AddComponent<AutoRotate>();
-        rotate.RotateSpeed = 30;
-        for (int i = 0; i < 50; i++)
-            SceneManager.RunFrame(0.02f);
-        Assert.Equal(30, rotate.transform.eulerAngles.y, 2);
+        Run("load MainMenu");
+        Transform turntable = Find<Transform>("Turntable");
+        float before = turntable.eulerAngles.y;
+        Run("wait 1");
+        Assert.Equal(before + 10, turntable.eulerAngles.y, 2);
     }
 }

@@ -149,7 +149,7 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Quaternion rotation;
-        internal Transform parent;
+        public Transform parent { get; private set; }
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 eulerAngles

@@ -1,0 +1,24 @@
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Loads the example's scenes and drives them with its commands, as the program does.</summary>
+public abstract class SceneTest
+{
+    static SceneTest() => Program.Register();
+
+    protected SceneTest()
+    {
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
+    }
+
+    protected static void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+            Program.Execute(command);
+    }
+
+    protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+}
