@@ -161,12 +161,15 @@ public static class Program
         return label;
     }
 
-    static Image Picture(string name, Transform parent, string sprite = null)
+    static Image Picture(string name, Transform parent, string sprite = null, bool active = true)
     {
-        Image image = Make(name, parent).AddComponent<Image>();
+        Image image = Make(name, parent, active).AddComponent<Image>();
         image.sprite = sprite == null ? null : new Sprite { name = sprite };
         return image;
     }
+
+    /// <summary>A panel is an image that holds other UI.</summary>
+    static GameObject Panel(string name, Transform parent = null, bool active = true) => Picture(name, parent, "Panel", active).gameObject;
 
     static Button Press(string name, Transform parent) => Picture(name, parent, name).gameObject.AddComponent<Button>();
 
@@ -201,11 +204,11 @@ public static class Program
             Offer("Sport", vehicles[1], 500, 10, false, .7f, .7f, .7f, .6f),
             Offer("Super", vehicles[2], 2000, 300, false, .9f, .9f, .8f, .9f),
         };
-        selection.promptPanel = Make("PromptPanel", null, false);
+        selection.promptPanel = Panel("PromptPanel", null, false);
         selection.promptText = Label("PromptText", selection.promptPanel.transform);
         selection.Accept = Press("Accept", selection.promptPanel.transform);
         selection.Cancel = Press("Cancel", selection.promptPanel.transform);
-        selection.inAppPanel = Make("InAppPanel", null, false);
+        selection.inAppPanel = Panel("InAppPanel", null, false);
         selection.vehicleName = Label("VehicleName", ui);
         selection.selectVehicleButton = Press("Select", ui);
         selection.startRaceButton = Press("StartRace", ui);
@@ -229,11 +232,11 @@ public static class Program
         menu.lblCash = Label("Cash", null);
 
         CarUpgrade upgrade = Make("CarUpgrade").AddComponent<CarUpgrade>();
-        upgrade.customizePanel = Make("CustomizePanel", null, false);
-        upgrade.setupPanel = Make("SetupPanel", null, false);
-        upgrade.BodyColorPanel = Make("BodyColorPanel", upgrade.customizePanel.transform);
-        upgrade.DecalPanel = Make("DecalPanel", upgrade.customizePanel.transform, false);
-        upgrade.TyreColorPanel = Make("TyreColorPanel", upgrade.customizePanel.transform, false);
+        upgrade.customizePanel = Panel("CustomizePanel", null, false);
+        upgrade.setupPanel = Panel("SetupPanel", null, false);
+        upgrade.BodyColorPanel = Panel("BodyColorPanel", upgrade.customizePanel.transform);
+        upgrade.DecalPanel = Panel("DecalPanel", upgrade.customizePanel.transform, false);
+        upgrade.TyreColorPanel = Panel("TyreColorPanel", upgrade.customizePanel.transform, false);
         upgrade.toHideComponents = new[] { ui.gameObject };
         upgrade.textures = Blank("White", "Red", "Blue", "Black");
         upgrade.decals = Blank("Plain", "Stripes", "Flames");
@@ -305,12 +308,12 @@ public static class Program
 
         race.StartCountainer = Make("Countdown");
         race.StartCount = new[] { "3", "2", "1" }.Select(n => Label("Count" + n, race.StartCountainer.transform, n, false).gameObject).ToArray();
-        race.ingamePanel = Make("IngamePanel");
+        race.ingamePanel = Panel("IngamePanel");
         Transform hud = race.ingamePanel.transform;
         race.lblTimer = Label("Timer", hud, "TIME : 00:00:000");
-        race.UIPanel = Make("UIPanel");
-        race.PausePanel = Make("PausePanel", null, false);
-        race.EndPanel = Make("EndPanel", null, false);
+        race.UIPanel = Panel("UIPanel");
+        race.PausePanel = Panel("PausePanel", null, false);
+        race.EndPanel = Panel("EndPanel", null, false);
         Transform end = race.EndPanel.transform;
         race.resultLabel = Label("Result", end);
         race.WinnerText = Label("Winner", end);
