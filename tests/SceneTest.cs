@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,23 @@ public abstract class SceneTest
     {
         foreach (string command in commands)
             Program.Execute(command);
+    }
+
+    /// <summary>What the commands print.</summary>
+    protected static string Output(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Run(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
     }
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();

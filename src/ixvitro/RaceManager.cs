@@ -172,6 +172,7 @@ namespace ixvitro
                 aiCar.GetComponent<RCC_CarControllerV3>().maxspeed = PlayerPrefs.GetInt("AISpeed");
                 aiCar.GetComponent<RCC_CarControllerV3>().automaticGear = true;
 
+                playerCar.GetComponent<RCC_CarControllerV3>().canControl = true;
                 playerCar.GetComponent<RCC_CarControllerV3>().maxspeed = 250;
             }
             else

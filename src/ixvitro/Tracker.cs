@@ -32,7 +32,7 @@ namespace ixvitro
         void OnTriggerEnter(Collider other)
         {
             // Both cars come to a stop at the start line. For the player, the AI controller added
-            // in RaceManager.Start is also removed there.
+            // in RaceManager.Start is also removed there, and the countdown starts.
             if (other.tag == "Start")
             {
                 if (this.gameObject.tag == "Player")
@@ -42,6 +42,7 @@ namespace ixvitro
                     playerCar.maxspeed = 0f;
                     playerCar.currentGear = 0;
                     Destroy(playerCar.GetComponent("RCC_AICarController"));
+                    RaceManager.instance.StartCoroutine("startRace");
                 }
                 if (this.gameObject.tag == "AI")
                 {
