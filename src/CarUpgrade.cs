@@ -95,13 +95,11 @@ public class CarUpgrade : MonoBehaviour {
 
 	public void _buyBodyColor(int ApplyColor)
 	{
-		// PlayerPrefs keys are case-sensitive, so "totalCoins" is a different key from
-		// "TotalCoins".
-		int coins = PlayerPrefs.GetInt("totalCoins");
-		// The comparison is strict, so 100 coins cannot buy a 100-coin item.
-		if (price < coins)
+		int coins = PlayerPrefs.GetInt("TotalCoins");
+		// A balance equal to the price is enough, so 100 coins buy a 100-coin item.
+		if (price <= coins)
 		{
-			PlayerPrefs.SetInt("totalCoins", PlayerPrefs.GetInt("totalCoins") - price);
+			PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins") - price);
 			PlayerPrefs.SetInt ("UnlockedBodyColor" + ApplyColor, 1);
 			init ();
 		}
@@ -129,10 +127,10 @@ public class CarUpgrade : MonoBehaviour {
 
 	public void _buyTyreColor(int ApplyColor)
 	{
-		int coins = PlayerPrefs.GetInt("totalCoins");
-		if (price < coins)
+		int coins = PlayerPrefs.GetInt("TotalCoins");
+		if (price <= coins)
 		{
-			PlayerPrefs.SetInt("totalCoins", PlayerPrefs.GetInt("totalCoins") - price);
+			PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins") - price);
 			PlayerPrefs.SetInt ("UnlockedTyreColor" + ApplyColor, 1);
 			init2 ();
 		}
@@ -158,10 +156,10 @@ public class CarUpgrade : MonoBehaviour {
 
 	public void _buyDecalColor(int ApplyColor)
 	{
-		int coins = PlayerPrefs.GetInt("totalCoins");
-		if (price < coins)
+		int coins = PlayerPrefs.GetInt("TotalCoins");
+		if (price <= coins)
 		{
-			PlayerPrefs.SetInt("totalCoins", PlayerPrefs.GetInt("totalCoins") - price);
+			PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins") - price);
 			PlayerPrefs.SetInt ("UnlockedDecalColor" + ApplyColor, 1);
 			init3 ();
 		}
