@@ -34,7 +34,7 @@ namespace UnityEngine
             obj.destroyed = true;
         }
 
-        /// <summary>Every enabled component of type T on an active object, oldest object first.</summary>
+        /// <summary>Every component of type T on an active object, oldest object first.</summary>
         public static T[] FindObjectsOfType<T>() where T : Component =>
             SceneManager.objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
 
