@@ -1,4 +1,3 @@
-using System.Linq;
 using ixvitro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,8 +13,6 @@ public class RaceTests : SceneTest
     static RaceManager Race => RaceManager.instance;
     static RCC_CarControllerV3 Player => Race.playerCar.GetComponent<RCC_CarControllerV3>();
     static RCC_CarControllerV3 AI => Race.aiCar.GetComponent<RCC_CarControllerV3>();
-
-    static string Shown(GameObject[] objects) => string.Concat(objects.Select(o => o.activeSelf ? "1" : "0"));
 
     [Fact]
     public void IntroPlacesTheCarsDrivesThePlayerToTheLineAndTurnsTheCinematicCameras()

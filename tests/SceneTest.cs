@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,9 @@ public abstract class SceneTest
         }
         return output.ToString();
     }
+
+    /// <summary>1 for each object that is active itself, else 0.</summary>
+    protected static string Shown(params GameObject[] objects) => string.Concat(objects.Select(o => o.activeSelf ? "1" : "0"));
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 }

@@ -10,11 +10,9 @@ public class ShowroomTests : SceneTest
     static CarSelection Selection => Find<CarSelection>("CarSelection");
     static CarUpgrade Upgrade => Find<CarUpgrade>("CarUpgrade");
 
-    static string Shown(string prefix, int count) =>
-        string.Concat(Enumerable.Range(0, count).Select(i => GameObject.Find(prefix + i) ? "1" : "0"));
+    static string Cars() => Shown(Selection.menuVehicles.Select(v => v.vehicle.gameObject).ToArray());
 
-    static string Panels() =>
-        string.Concat(new[] { Upgrade.BodyColorPanel, Upgrade.DecalPanel, Upgrade.TyreColorPanel }.Select(p => p.activeSelf ? "1" : "0"));
+    static string Panels() => Shown(Upgrade.BodyColorPanel, Upgrade.DecalPanel, Upgrade.TyreColorPanel);
 
     /// <summary>The turn from one yaw to another, in -180..180.</summary>
     static float Turn(float from, float to) => ((to - from) % 360 + 540) % 360 - 180;
@@ -35,7 +33,7 @@ public class ShowroomTests : SceneTest
     public void BrowsingShowsOneCarWithItsNamePricesLockButtonsAndStats()
     {
         Run("load MainMenu", "wait 1");
-        Assert.Equal("100", Shown("Car_", 3));
+        Assert.Equal("100", Cars());
         Assert.Equal("Street", Find<Text>("VehicleName").text);
         Assert.Equal("", Find<Text>("CoinsPrice").text);
         Assert.False(Find<Image>("Locked").enabled);
@@ -43,7 +41,7 @@ public class ShowroomTests : SceneTest
         float yaw = Find<Transform>("Car_0").eulerAngles.y;
 
         Run("CarSelection.NextArrow");
-        Assert.Equal("010", Shown("Car_", 3));
+        Assert.Equal("010", Cars());
         Assert.Equal(yaw, Find<Transform>("Car_1").eulerAngles.y);
         Run("wait 0.02");
         Assert.Equal("Sport", Find<Text>("VehicleName").text);
@@ -60,9 +58,9 @@ public class ShowroomTests : SceneTest
         Assert.Equal(0.6f, Find<Image>("BrakingBar").fillAmount, 2);
 
         Run("CarSelection.NextArrow", "CarSelection.NextArrow");
-        Assert.Equal("100", Shown("Car_", 3));
+        Assert.Equal("100", Cars());
         Run("CarSelection.PreviousArrow");
-        Assert.Equal("001", Shown("Car_", 3));
+        Assert.Equal("001", Cars());
     }
 
     [Fact]
@@ -114,7 +112,7 @@ public class ShowroomTests : SceneTest
         Assert.Equal("Car_1", PlayerPrefs.GetString("CarSelected"));
 
         Run("load MainMenu");
-        Assert.Equal("010", Shown("Car_", 3));
+        Assert.Equal("010", Cars());
         Assert.Equal("Sport", Find<Text>("VehicleName").text);
         Assert.Equal("Car_1", Selection.currentCar);
     }
