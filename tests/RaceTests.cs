@@ -47,6 +47,16 @@ public class RaceTests : SceneTest
     }
 
     [Fact]
+    public void TheRaceCameraTakesOverAfterTheThreeCinematicShotsWhateverTheirLength()
+    {
+        Application.LoadLevel("Level1");
+        CameraManager.instance.changeTime = 3;
+        Run("wait 12.1");
+        Assert.False(CameraManager.instance.CinemaCamContainer.activeSelf);
+        Assert.True(CameraManager.instance.RaceCamera[0].activeSelf);
+    }
+
+    [Fact]
     public void CountdownShowsThreeTwoOneThenGivesBothCarsTheirControlAndTopSpeeds()
     {
         PlayerPrefs.SetInt("AISpeed", 120);

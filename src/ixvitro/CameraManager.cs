@@ -82,7 +82,7 @@ namespace ixvitro
         IEnumerator cangeTarget()
         {
             yield return new WaitForSeconds(changeTime);
-            if (index > changeTime)
+            if (index >= cinemaCamCount)
             {
                 CinemaCamContainer.SetActive(false);
                 RaceCamera[0].SetActive(true);
