@@ -145,6 +145,12 @@ public class ShowroomTests : SceneTest
         yaw = car.eulerAngles.y;
         Run("press 50 550", "drag 30", "wait 1");
         Assert.Equal(-5.2f, Turn(yaw, car.eulerAngles.y), 2);
+
+        car.Find("Tyre").gameObject.AddComponent<Collider>();
+        Run("press 400 300");
+        yaw = car.eulerAngles.y;
+        Run("drag 30");
+        Assert.Equal(-30, Turn(yaw, car.eulerAngles.y), 2);
     }
 
     [Fact]

@@ -358,6 +358,7 @@ namespace ixvitro
 							    // touch dragging.
 							    autoRotateVehicles = false;
 							    raycastTarget = true;
+							    break;
 						    } 
 						    else 
 						    {
