@@ -56,7 +56,7 @@ namespace ixvitro
         void Update()
         {
             //Finding Player Every Frame.
-            currentCarController = FindObjectOfType<RCC_CarControllerV3>();
+            currentCarController = RaceManager.instance.playerCar.GetComponent<RCC_CarControllerV3>();
 
             //If UI type is none, all parameters and UI elements not needed for it. Not needed to update.
             if (RCC_Settings.Instance.uiType == RCC_Settings.UIType.None)

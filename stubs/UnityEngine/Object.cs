@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => FindObjectsOfType<Component>().LastOrDefault(type.IsInstanceOfType);
 
-        public static T FindObjectOfType<T>() where T : Component => FindObjectsOfType<T>().LastOrDefault();
-
         public static T Instantiate<T>(T original) where T : Object
         {
             GameObject copy = Clone(original as GameObject, null);
