@@ -80,9 +80,10 @@ public class CarUpgrade : MonoBehaviour {
 			toHideComponent.SetActive(true);
 		}
 
-		// Restores the saved body and tyre choices, which undoes any preview of unowned items.
+		// Restores the saved body, tyre and decal choices, which undoes any preview of unowned items.
 		ChangeTexture (PlayerPrefs.GetInt("ChosenColor"));
 		ChangeTyreTexture(PlayerPrefs.GetInt("ChosenTyreColor"));
+		ChangeDecal(PlayerPrefs.GetInt("savedDecal"));
 	}
 
 	/// <summary>

@@ -66,7 +66,7 @@ namespace ixvitro
         void Awake()
         {
             Application.targetFrameRate = 60;
-            QualitySettings.vSyncCount = 2;
+            QualitySettings.vSyncCount = 0;
             // Set in Awake so that Tracker.Start, which runs after every Awake, can read playerCar
             // and aiCar through it.
             instance = this;
@@ -268,7 +268,7 @@ namespace ixvitro
             // Example: 75.25 s gives min 1, sec 15 and fraction 250, shown as "01:15:250".
             var fraction = time * 1000;
             fraction = (fraction % 1000);
-            string timeText = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
+            string timeText = string.Format("{0:00}:{1:00}:{2:000}", min, sec, fraction);
             return timeText;
         }
     }

@@ -20,11 +20,12 @@ namespace ixvitro
             // Relies on RaceManager.instance, which RaceManager assigns in Awake.
             playerCar = RaceManager.instance.playerCar.GetComponent<RCC_CarControllerV3>();
             aiCar = RaceManager.instance.aiCar.GetComponent<RCC_CarControllerV3>();
+            previousPosition = this.transform.position;
         }
         void Update()
         {
             // Adds the distance moved this frame, divided by 1000. previousPosition starts at the
-            // zero vector, so the first frame adds the distance from the world origin.
+            // car's position in Start.
             distance = distance + Vector3.Distance(previousPosition, this.transform.position) / 1000;
             previousPosition = this.transform.position;
         }

@@ -238,7 +238,7 @@ namespace ixvitro
             {
 
                 // fade from transparent to opaque
-                float i = 1.5f;
+                float i = 0;
                 while (i <= 5)
                 {
                     img.color = new Color(0, 0, 0, i);
