@@ -40,8 +40,8 @@ namespace ixvitro
 
         private void Start()
         {
-            // Started by name, so StopCoroutine("cangeTarget") can stop it.
-            StartCoroutine("cangeTarget");
+            // Started by name, so StopCoroutine("changeCamera") can stop it.
+            StartCoroutine("changeCamera");
 
             // If no object has targetTag, FindGameObjectWithTag returns null and .transform throws
             // here.
@@ -54,14 +54,14 @@ namespace ixvitro
             // when above, and currentRotation when equal.
             if (RaceManager.instance.raceStart)
             {
-                //check if player is lager
+                //check if the player is behind
                 if (RaceManager.instance.playerDistance < RaceManager.instance.aiDistance)
                 {
-                    targetCam.transform.rotation = Quaternion.Euler(0, rotationRight, 0 * Time.deltaTime);
+                    targetCam.transform.rotation = Quaternion.Euler(0, rotationRight, 0);
                 }
                 else if (RaceManager.instance.playerDistance > RaceManager.instance.aiDistance)
                 {
-                    targetCam.transform.rotation = Quaternion.Euler(0, rotationLeft, 0 * Time.deltaTime);
+                    targetCam.transform.rotation = Quaternion.Euler(0, rotationLeft, 0);
                 }
                 else
                 {
@@ -79,7 +79,7 @@ namespace ixvitro
         /// Each pass waits changeTime seconds, then either hands over to the first race camera or
         /// shows one cinematic camera and restarts itself.
         /// </summary>
-        IEnumerator cangeTarget()
+        IEnumerator changeCamera()
         {
             yield return new WaitForSeconds(changeTime);
             if (index >= cinemaCamCount)
@@ -89,13 +89,10 @@ namespace ixvitro
             }
             else
             {
-                if (index >= 3)
-                {
-                    index = 0;
-                }
                 CinematicCameras[index].SetActive(true);
-                // Only three cinematic cameras are switched, so at most one of them stays active.
-                for (int i = 0; i < 3; i++)
+                // Only the first cinemaCamCount cameras are switched, so at most one of them stays
+                // active.
+                for (int i = 0; i < cinemaCamCount; i++)
                 {
                     if (i != index)
                     {
@@ -103,7 +100,7 @@ namespace ixvitro
                     }
                 }
                 index++;
-                StartCoroutine("cangeTarget");
+                StartCoroutine("changeCamera");
             }
         }
     }
