@@ -81,7 +81,7 @@ namespace ixvitro
                     LevelLoader preferences = FindObjectOfType(typeof(LevelLoader)) as LevelLoader;
                     preferences.LoadPreferences();
                 }
-                else Debug.LogWarning("Add a DataLoader component to your scene to load race preferences!");
+                else Debug.LogWarning("Add a LevelLoader component to your scene to load race preferences!");
 
             }
         }
@@ -91,13 +91,11 @@ namespace ixvitro
         void Start()
         {
             UIPanel.SetActive(false);
-            Transform spawn = PlayerSpawn;
-            playerCar.transform.position = spawn.position;
-            playerCar.transform.rotation = spawn.rotation;
+            playerCar.transform.position = PlayerSpawn.position;
+            playerCar.transform.rotation = PlayerSpawn.rotation;
 
-            Transform spawn2 = aiSpawn;
-            aiCar.transform.position = spawn2.position;
-            aiCar.transform.rotation = spawn2.rotation;
+            aiCar.transform.position = aiSpawn.position;
+            aiCar.transform.rotation = aiSpawn.rotation;
 
             // The player car is driven by an AI controller until it reaches the "Start" trigger,
             // where Tracker destroys this component.
@@ -234,18 +232,18 @@ namespace ixvitro
                 LosserText.text = "LOSSER : You!";
             }
             // The integer Random.Range excludes its upper bound, so the bonus is 10 to 49.
-            int CShare = Random.Range(10, 50);
+            int bonus = Random.Range(10, 50);
 
             ResultInfo.text = "RACE REWARD : " + PlayerPrefs.GetInt("_RaceRewards") + "\n \n" +
                               "GOOD SHIFT : " + goodShift + "\n \n" +
                               "PERFECT SHIFT : " + perfectShift + "\n \n" +
-                              "BONUS : " + CShare;
+                              "BONUS : " + bonus;
             SummaryInfo.text = "Your Time : " + FormatTime(playerTime) + "\n" +
                                "Opponent Time : " + FormatTime(aiTime);
 
             // Example: race reward 100, goodStart 0, perfectShift 2, goodShift 3 and bonus 20 give
             // 125.
-            totalRewards = PlayerPrefs.GetInt("_RaceRewards") + goodStart + perfectShift + goodShift + CShare;
+            totalRewards = PlayerPrefs.GetInt("_RaceRewards") + goodStart + perfectShift + goodShift + bonus;
             TotalRewards.text = "" + totalRewards;
             // Adds to the saved coins on every call, so each call credits the reward again.
             PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins") + totalRewards);
@@ -266,10 +264,8 @@ namespace ixvitro
             var min = intTime / 60;
             var sec = intTime % 60;
             // Example: 75.25 s gives min 1, sec 15 and fraction 250, shown as "01:15:250".
-            var fraction = time * 1000;
-            fraction = (fraction % 1000);
-            string timeText = string.Format("{0:00}:{1:00}:{2:000}", min, sec, fraction);
-            return timeText;
+            var fraction = time * 1000 % 1000;
+            return string.Format("{0:00}:{1:00}:{2:000}", min, sec, fraction);
         }
     }
 }
