@@ -116,8 +116,8 @@ namespace ixvitro
             ABS = currentCarController.ABSAct;
             ESP = currentCarController.ESPAct;
             // Handbrake input above 0.1 counts as parked.
-            Park = currentCarController.handbrakeInput > .1f ? true : false;
-            Headlights = currentCarController.lowBeamHeadLightsOn || currentCarController.highBeamHeadLightsOn ? true : false;
+            Park = currentCarController.handbrakeInput > .1f;
+            Headlights = currentCarController.lowBeamHeadLightsOn || currentCarController.highBeamHeadLightsOn;
             indicators = currentCarController.indicatorsOn;
 
 
@@ -133,9 +133,9 @@ namespace ixvitro
             {
                 //If MPH activated in the settings, value will be multiplied by 0.62f. (Kilometers to miles) 
                 if (RCC_Settings.Instance.units == RCC_Settings.Units.KMH)
-                    KMHNeedleRotation = (currentCarController.speed);
+                    KMHNeedleRotation = currentCarController.speed;
                 else
-                    KMHNeedleRotation = (currentCarController.speed * 0.62f);
+                    KMHNeedleRotation = currentCarController.speed * 0.62f;
 
                 KMHNeedle.transform.eulerAngles = new Vector3(KMHNeedle.transform.eulerAngles.x, KMHNeedle.transform.eulerAngles.y, -KMHNeedleRotation);
             }
@@ -150,7 +150,7 @@ namespace ixvitro
                 //Rot = 0-270
                 //Nos = 0-100
                 //so 100 = Rot 270
-                NoSNeedleRotation = (currentCarController.NoS / 100 * 270);
+                NoSNeedleRotation = currentCarController.NoS / 100 * 270;
                 NoSNeedle.transform.eulerAngles = new Vector3(NoSNeedle.transform.eulerAngles.x, NoSNeedle.transform.eulerAngles.y, -NoSNeedleRotation);
             }
             //Update the text in the digital gauge UI
