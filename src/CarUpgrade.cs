@@ -123,7 +123,7 @@ public class CarUpgrade : MonoBehaviour {
 			return;
 		}
 		// sharedMaterial changes the material for every renderer that uses it.
-		meshBody.GetComponent<Renderer>().sharedMaterial.mainTexture = textures [colors];
+		meshBody.sharedMaterial.mainTexture = textures [colors];
 	}
 
 	public void _buyTyreColor(int ApplyColor)
@@ -152,7 +152,7 @@ public class CarUpgrade : MonoBehaviour {
 		{
 			return;
 		}
-		meshTyre.GetComponent<Renderer>().sharedMaterial.mainTexture = textures [colors];
+		meshTyre.sharedMaterial.mainTexture = textures [colors];
 	}
 
 	public void _buyDecalColor(int ApplyColor)
@@ -181,7 +181,7 @@ public class CarUpgrade : MonoBehaviour {
 		{
 			return;
 		}
-		meshDecal.GetComponent<Renderer>().sharedMaterial.mainTexture = decals [decal];
+		meshDecal.sharedMaterial.mainTexture = decals [decal];
 	}
 
 	/// <summary>

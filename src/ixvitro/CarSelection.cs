@@ -80,8 +80,7 @@ namespace ixvitro
 
         void Start()
         {
-            Button acceptbtn = Accept.GetComponent<Button>();
-            acceptbtn.onClick.AddListener(AccOnClick);
+            Accept.onClick.AddListener(AccOnClick);
             CycleVehicles();
 
             _autoRotate = autoRotateVehicles;
@@ -165,7 +164,7 @@ namespace ixvitro
 				vehicleIndex = PlayerPrefs.GetInt ("CurrentCar");
 			}
 
-            CheckForUnlockedVehiclesAndTracks();
+            CheckForUnlockedVehicles();
 
         }
 
@@ -174,7 +173,7 @@ namespace ixvitro
         /// stay unlocked. State is keyed by name: renaming a car drops its unlock, and two cars
         /// with one name share it.
         /// </summary>
-        void CheckForUnlockedVehiclesAndTracks()
+        void CheckForUnlockedVehicles()
         {
             for (int i = 0; i < menuVehicles.Length; i++) // Vehicles
             {
